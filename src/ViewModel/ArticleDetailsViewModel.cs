@@ -87,11 +87,11 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
             });
         }
         /// <summary>
-        /// This sends the article's NodeId, not the article id the page was opened with.
+        /// This sends the article id the page was opened with, as the result list does.
         /// </summary>
         private void SendToDialux()
         {
-            _databaseAccess.SendToDialux(Article.NodeId);
+            _databaseAccess.SendToDialux(Article.Id);
             _statisticsController.SendStatisticEntry(PlugInAction.SearchAndLoadInProject, Article);
         }
         private void ExportPhotometry()

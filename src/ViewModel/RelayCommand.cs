@@ -1,0 +1,27 @@
+using System;
+using System.Windows.Input;
+
+namespace Dial.PlugIns.Standard.Offline.ViewModel
+{
+    public class RelayCommand : ICommand
+    {
+        private readonly Action<object> _execute;
+
+        public event EventHandler CanExecuteChanged { add { } remove { } }
+
+        public RelayCommand(Action<object> execute)
+        {
+            _execute = execute;
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public void Execute(object parameter)
+        {
+            _execute(parameter);
+        }
+    }
+}
