@@ -6,9 +6,9 @@ using Dial.FilepathGenerator.GenerationPattern.Enums;
 
 namespace Dial.FilepathGenerator.GenerationPattern.Enums
 {
-    public enum SeparatorOptions { Underline, Hyphen }
+    public enum SeparatorOptions { Underline }
 
-    public enum DynamicPatternOptions { LampName, ArticleName, ArticleNumber }
+    public enum DynamicPatternOptions { LampName, ArticleName }
 }
 
 namespace Dial.FilepathGenerator.GenerationPattern
@@ -24,12 +24,7 @@ namespace Dial.FilepathGenerator.GenerationPattern
 
         public string GetValue(Structure.Article luminaire)
         {
-            switch (Option)
-            {
-                case DynamicPatternOptions.LampName: return luminaire.LampName;
-                case DynamicPatternOptions.ArticleName: return luminaire.Name;
-                default: return luminaire.Number;
-            }
+            return Option == DynamicPatternOptions.LampName ? luminaire.LampName : luminaire.Name;
         }
     }
 
@@ -40,7 +35,7 @@ namespace Dial.FilepathGenerator.GenerationPattern
 
         public string CreateFilename(Structure.Article luminaire)
         {
-            var name = string.Join(Separator == SeparatorOptions.Underline ? "_" : "-", PatternOptions.Select(x => x.GetValue(luminaire)));
+            var name = string.Join("_", PatternOptions.Select(x => x.GetValue(luminaire)));
             return string.Concat(name.Split(System.IO.Path.GetInvalidFileNameChars()));
         }
     }
