@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Dial.PlugIns.Standard.Offline.Controller;
 using Dial.PlugIns.Standard.Offline.DataAccess;
@@ -21,13 +23,16 @@ namespace Dial.PlugIns.Standard.Offline.Tests
             // The test runner's folder holds no updater, so starting it fails after the file is written.
             Record.Exception(() => updater.UpdateAll());
 
-            var entries = XElement.Load(Path.Combine(Path.GetTempPath(), name + "_UpdateInfo.xml"))
-                .Elements("DatabaseUpdateInformation").ToList();
+            var information = XElement.Load(Path.Combine(Path.GetTempPath(), name + "_UpdateInfo.xml"));
+            var entries = information.Elements("DatabaseUpdateInformation").ToList();
             Assert.Equal(new[] { "Indoor", "Outdoor" }, entries.Select(x => (string)x.Element("UpdateLabel")));
             Assert.Equal(Path.Combine(Path.GetDirectoryName(databases[1].SearchTablePath), "Catalogue.dxb"),
                 (string)entries[1].Element("DatabasePath"));
             Assert.Equal("http://catalogue-updates.example/" + name + "/Outdoor/CatalogueDatabaseUpdateIndex.bin",
                 (string)entries[1].Element("CatalogueDatabaseUpdateIndexUrl"));
+            // The relaunch gets the program's own arguments back, without its path.
+            Assert.Equal(Environment.GetCommandLineArgs().Skip(1), Regex.Matches((string)information.Element("CatalogueStartupArguments"),
+                "\"([^\"]*)\"|(\\S+)").Cast<Match>().Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Groups[2].Value));
         }
     }
 }

@@ -107,9 +107,9 @@ namespace Dial.PlugIns.Standard.Offline.Updater
 
         public void UpdateAll()
         {
-            var arguments = Environment.GetCommandLineArgs();
+            var arguments = Environment.GetCommandLineArgs().Skip(1);
             var concatenatedArguments = arguments.Any()
-                ? arguments.Aggregate((cur, nxt) => cur + " \"" + nxt + "\"")
+                ? arguments.Aggregate(string.Empty, (cur, nxt) => cur + " \"" + nxt + "\"")
                 : string.Empty;
             var catalogueUpdateIndex = "http://catalogue-updates.example/" + _manufacturerOpkName + "/CatalogueUpdateInformation.bin";
             var databaseUpdateInformations = _searchTablePaths.Select(x =>
