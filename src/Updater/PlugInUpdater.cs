@@ -72,10 +72,10 @@ namespace Dial.PlugIns.Standard.Offline.Updater
                 catalogueUpdateIndex, new DbaMetadataReader(dba), System.Windows.Forms.Application.ProductVersion, _logger);
         }
 
-        private string GetCatalogueDatabaseUpdateIndexUrl(string label)
+        private string GetCatalogueDatabaseUpdateIndexUrl(string databaseInternalName)
         {
-            return string.IsNullOrWhiteSpace(label) ? "http://catalogue-updates.example/" + _manufacturerOpkName + "/CatalogueDatabaseUpdateIndex.bin" :
-                "http://catalogue-updates.example/" + _manufacturerOpkName + "/" + label + "/CatalogueDatabaseUpdateIndex.bin";
+            return string.IsNullOrWhiteSpace(databaseInternalName) ? "http://catalogue-updates.example/" + _manufacturerOpkName + "/CatalogueDatabaseUpdateIndex.bin" :
+                "http://catalogue-updates.example/" + _manufacturerOpkName + "/" + databaseInternalName + "/CatalogueDatabaseUpdateIndex.bin";
         }
 
         private void OnUpdateAvailable(bool? updateAvailable)
