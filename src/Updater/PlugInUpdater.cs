@@ -48,7 +48,7 @@ namespace Dial.PlugIns.Standard.Offline.Updater
                 var catalogueUpdateIndex = "http://catalogue-updates.example/" + _manufacturerOpkName + "/CatalogueUpdateInformation.bin";
 
                 List<IUpdateDetector> detectors = new List<IUpdateDetector>(
-                    _searchTablePaths.Select(x => GetUriBasedUpdateDetector(x, catalogueUpdateIndex)).ToList());
+                    _searchTablePaths.Select(x => GetUriBasedUpdateDetector(x, catalogueUpdateIndex)));
 
                 var nullDatabaseUpdateDetector = new UriBasedUpdateDetector(_nullDatabaseUpdateIndexUri,
                     catalogueUpdateIndex, new NullMetadataReader(), System.Windows.Forms.Application.ProductVersion, _logger);

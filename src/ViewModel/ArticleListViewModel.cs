@@ -74,11 +74,7 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
         {
             var convertedArticles = await Task.Run(() =>
             {
-                return articles.Select((article) =>
-                {
-                    var itemViewModel = this._articleConverter.ConvertArticle(article);
-                    return itemViewModel;
-                }).ToList();
+                return articles.Select(article => this._articleConverter.ConvertArticle(article)).ToList();
             });
 
             Articles = convertedArticles;
