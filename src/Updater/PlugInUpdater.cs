@@ -108,9 +108,7 @@ namespace Dial.PlugIns.Standard.Offline.Updater
         public void UpdateAll()
         {
             var arguments = Environment.GetCommandLineArgs().Skip(1);
-            var concatenatedArguments = arguments.Any()
-                ? arguments.Aggregate(string.Empty, (cur, nxt) => cur + " \"" + nxt + "\"")
-                : string.Empty;
+            var concatenatedArguments = arguments.Aggregate(string.Empty, (cur, nxt) => cur + " \"" + nxt + "\"");
             var catalogueUpdateIndex = "http://catalogue-updates.example/" + _manufacturerOpkName + "/CatalogueUpdateInformation.bin";
             var databaseUpdateInformations = _searchTablePaths.Select(x =>
                 new DatabaseUpdateInformation()
